@@ -82,7 +82,7 @@ public class AdsCarPanel : MonoBehaviour {
     }
 
     private void CheckFreeCar(object obj) {
-        if (GameManager.instance.State == GameState.InGame && ADSManager.instance.isRewardCache && !GameData.firstGame) {
+        if (GameManager.instance.State == GameState.Null && ADSManager.instance.isRewardCache && !GameData.firstGame) {
             Open();
             // Halving the purchase count after a timed popup, for example from 12 to 6, pushes
             // back the next popup triggered by purchases.

@@ -152,7 +152,7 @@ public class MainUI : MonoBehaviour
             shopAds.SetActive(false);
         };
         
-        EventSystem.Register(EventId.CoinChange, UpdateBuyCarBtn);
+        EventSystem.Register(EventDefine.UI_MAIN_BUY, UpdateBuyCarBtn);
         if (GameData.firstGame)
         {
             MonoSingleton<LeadSystem>.instance.MainBuyAction += OnClickBuyBtn;

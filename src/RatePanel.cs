@@ -28,7 +28,9 @@ public class RatePanel : MonoBehaviour
 
     public void Open()
     {
-
+        gameObject.SetActive(true);
+        bgTran.localScale = Vector3.zero;
+        bgTran.DOScale(1, 0.5f);
     }
 
     public void Close()

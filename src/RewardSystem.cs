@@ -87,7 +87,7 @@ public class RewardSystem : MonoSingleton<RewardSystem>
         int idx = ComposeManager.instance.GetEmptyTerraceCount();
         for (int i = 0; i < num; i++)
         {
-            if (idx > 0 && MonoSingleton<GameManager>.instance.State == GameState.Normal)
+            if (idx > 0 && MonoSingleton<GameManager>.instance.State == GameState.Null)
             {
                 ComposeManager.instance.OnFallGift(giftIdx, carIdx);
                 idx--;

@@ -19,7 +19,7 @@ public class TestCompose : MonoBehaviour
         });
         specialButton.onClick.AddListener(() =>
         {
-            ComposeManager.instance.OnFallGift(0);
+            ComposeManager.instance.OnFallGift(0, 0);
         });
         listButton.onClick.AddListener(() =>
         {

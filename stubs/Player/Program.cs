@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: starts the load scene, steps the frame loop (0.02 s of real time
 // a frame) and runs the typed commands, one a line on standard input, until quit or end of input.
+// Options: --prefs FILE (the saved PlayerPrefs, save.json by default), --seed N (repeatable random).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,6 +21,8 @@ static class Program
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         int at = Array.IndexOf(args, "--prefs");
         PlayerPrefs.Load(at >= 0 && at + 1 < args.Length ? args[at + 1] : "save.json");
+        int seed = Array.IndexOf(args, "--seed");
+        if (seed >= 0 && seed + 1 < args.Length) UnityEngine.Random.source = new System.Random(int.Parse(args[seed + 1]));
         Start();
         string line;
         while ((line = Console.ReadLine()) != null)

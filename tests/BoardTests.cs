@@ -61,4 +61,21 @@ public class BoardTests
         // The first idle tick, at the start, paid 3 s of the car's 0.4 a second.
         Assert.Equal(1000 + 1.2 + 236.52 / 2, play.Money, 0.01);
     }
+
+    [Fact]
+    public void TheBoardsCarsEarnEvery3sAndTheAdDoublesItFor180s()
+    {
+        const string money = "UIManager/Money/bg/Text";
+        var play = Play.Run("wait 1\nshow " + money + "\nwait 15\nshow " + money + "\nclick UIManager/MainUI/BG/AdsBtn\nwait 15\nshow " + money
+            + "\nwait 170\nshow UIManager/MainUI/BG/AdsBtn\nshow UIManager/Money/bg/doubleTag\nshow " + money + "\nwait 15\nshow " + money + "\nquit\n",
+            Play.Saved(",\"Money\":\"1\"" + Play.Board(0)));
+        double[] shown = new double[5];
+        for (int i = 0; i < 5; i++) shown[i] = double.Parse(play.Out("show " + money, i)[0].Split('"')[1]);
+        // Five ticks of 3 s of the car's 0.4 a second, then five doubled, then five normal again.
+        Assert.InRange(shown[1] - shown[0], 5, 7);
+        Assert.InRange(shown[2] - shown[1], 11, 13);
+        Assert.InRange(shown[4] - shown[3], 5, 7);
+        Assert.Equal(new[] { "UIManager/MainUI/BG/AdsBtn" }, play.Out("show UIManager/MainUI/BG/AdsBtn"));
+        Assert.Equal(new[] { "no active object at UIManager/Money/bg/doubleTag" }, play.Out("show UIManager/Money/bg/doubleTag"));
+    }
 }

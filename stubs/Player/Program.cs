@@ -35,6 +35,10 @@ static class Program
             {
                 Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
             }
+            catch (ArgumentException e)
+            {
+                Console.WriteLine(e.Message);
+            }
             catch (Exception e)
             {
                 Console.WriteLine("[exception] " + e);

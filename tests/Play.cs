@@ -92,6 +92,12 @@ sealed class Play
         return Lines.Skip(at).TakeWhile(l => !l.StartsWith("> ")).ToArray();
     }
 
+    /// <summary>Whether show output lists the object at path.</summary>
+    public static bool Lists(string[] output, string path)
+    {
+        return output.Any(l => l == path || l.StartsWith(path + " "));
+    }
+
     public string Text(string path) { return Attr(Line(path), "text=\"", "\""); }
 
     public string Image(string path) { return Attr(Line(path), "image=", " "); }

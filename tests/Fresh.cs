@@ -28,6 +28,7 @@ static class Fresh
         ((IList)typeof(Framework.TimerSystem).GetField("timers", Statics).GetValue(null)).Clear();
         ((IDictionary)typeof(Framework.EventSystem).GetField("handlers", Statics).GetValue(null)).Clear();
         foreach (var f in typeof(MintegralManager).GetFields(Statics)) f.SetValue(null, null);
+        foreach (var f in typeof(Mintegral).GetFields(Statics)) f.FieldType.GetMethod("Clear")?.Invoke(f.GetValue(null), null);
         GameData.firstGame = false;
         Util.canvas = null;
         Util.camera = null;

@@ -7,9 +7,9 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
-        static Vector3 Lerp(Vector3 a, Vector3 b, float f) { return a + (b - a) * f; }
+        static Vector3 Lerp(Vector3 a, Vector3 b, float f) { return f == 1 ? b : a + (b - a) * f; }
 
-        static float Lerp(float a, float b, float f) { return a + (b - a) * f; }
+        static float Lerp(float a, float b, float f) { return f == 1 ? b : a + (b - a) * f; }
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {

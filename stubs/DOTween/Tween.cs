@@ -199,7 +199,7 @@ namespace DG.Tweening
     {
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            return Tweener.Make(() => getter(), v => setter(v), endValue, duration, (a, b, f) => a + (b - a) * f, null);
+            return Tweener.Make(() => getter(), v => setter(v), endValue, duration, (a, b, f) => f == 1 ? b : a + (b - a) * f, null);
         }
 
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)

@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 
-        public override string ToString() { return $"({x:0.##}, {y:0.##})"; }
     }
 
     public struct Vector3
@@ -63,7 +62,6 @@ namespace UnityEngine
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).Magnitude(); }
 
-        public override string ToString() { return $"({x:0.##}, {y:0.##}, {z:0.##})"; }
     }
 
     public struct Quaternion

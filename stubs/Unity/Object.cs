@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
-        public override string ToString() { return name; }
-
         public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
@@ -81,8 +79,6 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         string _tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, PlayerLoop.activeScene) { }
 
         internal GameObject(string name, PlayerLoop.Scene scene)
@@ -101,9 +97,9 @@ namespace UnityEngine
 
         public string tag { get { return _tag; } set { _tag = value; } }
 
-        public bool activeSelf { get { return activeSelfValue; } }
+        internal bool activeSelf { get { return activeSelfValue; } }
 
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get
             {

@@ -45,8 +45,7 @@ namespace UnityEngine
 
         public struct MinMaxCurve
         {
-            internal float constant;
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve { constant = constant }; }
+            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(); }
         }
 
         public struct Burst

@@ -42,13 +42,12 @@ namespace UnityEngine
 
     public struct Ray
     {
-        internal Vector3 origin, direction;
     }
 
     public struct RaycastHit
     {
-        public Transform transform { get; internal set; }
-        public Vector3 point { get; internal set; }
+        public Transform transform { get; }
+        public Vector3 point { get; }
     }
 
     public struct LayerMask

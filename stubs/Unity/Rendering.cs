@@ -35,7 +35,7 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            return new Ray { origin = transform.position, direction = transform.forward };
+            return new Ray();
         }
     }
 
@@ -55,9 +55,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        internal string state;
-
-        public void Play(string stateName) { state = stateName; }
+        /// <summary>Nothing is animated.</summary>
+        public void Play(string stateName) { }
     }
 
     public class AudioClip : Object

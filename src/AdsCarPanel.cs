@@ -1,6 +1,6 @@
 /*
- * Offers a free car in return for a rewarded ad. A repeating timer opens the panel during play
- * when a rewarded ad is cached and this is not the first game. Purchases reported through
+ * Offers a free car in return for a rewarded ad. A repeating timer opens the panel on the merge
+ * board when a rewarded ad is cached and this is not the first game. Purchases reported through
  * buyCarAction also open it after enough buys. Open pauses the timer and Close restarts it, and
  * Init must run before either.
  */

@@ -42,6 +42,22 @@ static class Fresh
         Frames(2);
     }
 
+    sealed class FixedRandom : System.Random
+    {
+        readonly int value;
+        public FixedRandom(int value) { this.value = value; }
+        public override int Next(int minValue, int maxValue) { return System.Math.Clamp(value, minValue, maxValue - 1); }
+    }
+
+    /// <summary>Runs action with Random.Range(int, int) answering value, kept within the range.</summary>
+    public static void WithRandom(int value, System.Action action)
+    {
+        var source = UnityEngine.Random.source;
+        UnityEngine.Random.source = new FixedRandom(value);
+        try { action(); }
+        finally { UnityEngine.Random.source = source; }
+    }
+
     public static void Frames(float seconds)
     {
         for (int i = (int)System.Math.Round(seconds / 0.02f); i > 0; i--) PlayerLoop.Frame(0.02f);

@@ -108,13 +108,6 @@ public class PartsTests
         Assert.Null(Util.curHitTag);
     }
 
-    sealed class FixedRandom : System.Random
-    {
-        readonly int value;
-        public FixedRandom(int value) { this.value = value; }
-        public override int Next(int minValue, int maxValue) { return Math.Clamp(value, minValue, maxValue - 1); }
-    }
-
     [Fact]
     public void ALotteryBoxOpensFreeOnceThenWithAnAdAndPaysItsPrize()
     {
@@ -124,17 +117,11 @@ public class PartsTests
         var lottery = root.AddComponent<LotteryReward>();
         lottery.Init();
         lottery.Open(false);
-        var source = UnityEngine.Random.source;
-        UnityEngine.Random.source = new FixedRandom(95);
-        try
+        Fresh.WithRandom(95, () =>
         {
             Tap(root.transform.Find("BG/BoxGroup/Box0").gameObject);
             Fresh.Frames(1.5f);
-        }
-        finally
-        {
-            UnityEngine.Random.source = source;
-        }
+        });
         Assert.Equal(9, GameData.instance.Diamond);
         Assert.Equal(0, PlayerPrefs.GetInt("LottCount"));
         Assert.True(root.transform.Find("BG/BoxGroup/Box1/Ads").gameObject.activeSelf);
@@ -256,13 +243,21 @@ public class PartsTests
     }
 
     [Fact]
-    public void ResetGamePutsThePlayerBackAndUpgradeMapLoadsTheMapAnew()
+    public void ARoundSteersAndSlowsOnACrashAndResetGameAndUpgradeMapRebuildIt()
     {
         Fresh.Game();
         var game = GameManager.instance;
         game.GameReady();
         Fresh.Frames(2);
         Assert.Equal(GameState.Playing, game.State);
+        // Steering turns the car left, no further than 25 degrees off the road's direction.
+        for (int i = 0; i < 200; i++) game.Player.TurnLeft();
+        Assert.InRange(game.Player.transform.eulerAngles.y, 64, 65);
+        // A crash slows time to a tenth, back to normal within 2 s.
+        game.OnCarCash(true);
+        Assert.Equal(0.1f, Time.timeScale);
+        Fresh.Frames(2.1f);
+        Assert.Equal(1, Time.timeScale);
         Assert.Contains(PlayerLoop.AllObjects(), g => g.name.StartsWith("Car_") && g.activeInHierarchy);
         game.Player.transform.position = new Vector3(0, 0, 0);
         game.Player.IsCrash = true;

@@ -99,13 +99,6 @@ public class RulesTests
         Assert.Equal(0.5f, compose.GetAtLevelRatio());
     }
 
-    sealed class FixedRandom : System.Random
-    {
-        readonly int value;
-        public FixedRandom(int value) { this.value = value; }
-        public override int Next(int minValue, int maxValue) { return Math.Clamp(value, minValue, maxValue - 1); }
-    }
-
     [Fact]
     public void TheWheelStopsOnTheNearestSlotWhichChoosesThePrize()
     {
@@ -115,10 +108,7 @@ public class RulesTests
         var spin = typeof(PrizeWheel).GetMethod("RandomPrize", BindingFlags.Instance | BindingFlags.NonPublic);
         (RewardType, double) Spin(int angle)
         {
-            var source = UnityEngine.Random.source;
-            UnityEngine.Random.source = new FixedRandom(angle);
-            try { spin.Invoke(wheel, null); }
-            finally { UnityEngine.Random.source = source; }
+            Fresh.WithRandom(angle, () => spin.Invoke(wheel, null));
             var fields = typeof(PrizeWheel).GetFields(BindingFlags.Instance | BindingFlags.NonPublic);
             return ((RewardType)fields.Single(f => f.Name == "prizeType").GetValue(wheel), (double)fields.Single(f => f.Name == "prizeNum").GetValue(wheel));
         }

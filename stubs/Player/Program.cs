@@ -2,7 +2,6 @@
 // a frame) and runs the typed commands, one a line on standard input, until quit or end of input.
 // Options: --prefs FILE (the saved PlayerPrefs, save.json by default), --seed N (repeatable random).
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -13,6 +12,12 @@ using UnityEngine.UI;
 static class Program
 {
     const float FrameTime = 0.02f;
+
+    /// <summary>A command's path names no active object.</summary>
+    sealed class NotThere : Exception
+    {
+        public NotThere(string message) : base(message) { }
+    }
 
     static int Main(string[] args)
     {
@@ -35,7 +40,7 @@ static class Program
             {
                 Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
             }
-            catch (ArgumentException e)
+            catch (NotThere e)
             {
                 Console.WriteLine(e.Message);
             }
@@ -132,7 +137,7 @@ static class Program
                 var t = parts.Length > 1 ? root.transform.FindExisting(parts[1]) : root.transform;
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
-        throw new ArgumentException("no active object at " + path);
+        throw new NotThere("no active object at " + path);
     }
 
     static string Name(GameObject go)

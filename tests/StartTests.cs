@@ -85,12 +85,12 @@ public class StartTests
     public void AnInterstitialShowsOnReturningToTheMenuAndWithAdsOffRewardsComeAtOnce()
     {
         var round = Play.Run("wait 2\nclick UIManager/MainUI/BG/PlayBtn\nwait 2\nhit PlayerCar_0(Clone) Car\nwait 15\nclick UIManager/ResPanel/BG/GetBtn\nquit\n", Play.Saved(), seed: 1);
-        Assert.Contains("[log] Mintegral stand-in: interstitial video shown", round.Out("click UIManager/ResPanel/BG/GetBtn"));
+        Assert.Contains("[log] Mintegral stand-in: InterstitialVideo ad shown", round.Out("click UIManager/ResPanel/BG/GetBtn"));
         const string off = "{\"isAuditing\":false,\"OpenADS\":false,\"atGameSceneName\":\"Game\",\"AppID\":\"\",\"ApiKey\":\"\",\"InterstitialAdID\":\"interstitial-video\","
             + "\"InterstitialPictureAdID\":\"interstitial-picture\",\"RewardAdID\":\"rewarded-video\",\"ActiveAdID\":\"interactive\"}";
         var play = Play.Run("wait 2\nclick UIManager/MainUI/BG/AdsBtn\nwait 0.1\nshow UIManager/Money/bg/doubleTag\nquit\n", Play.Saved(), config: off);
         Assert.Equal("UIManager/Money/bg/doubleTag", play.Out("show UIManager/Money/bg/doubleTag")[0]);
-        Assert.DoesNotContain(play.Lines, l => l.Contains("Mintegral stand-in: rewarded video shown") || l.Contains("Mintegral stand-in: interstitial"));
+        Assert.DoesNotContain(play.Lines, l => l.Contains("Mintegral stand-in: RewardedVideo ad shown") || l.Contains("Mintegral stand-in: Interstitial"));
     }
 
     [Fact]

@@ -42,77 +42,81 @@ public static class Mintegral
 
     public static void loadInterActivePluginsForAdUnits(MTGInterActiveInfo[] adUnits) { foreach (var u in adUnits) registered.Add((Kind.InterActive, u.adUnitId)); }
 
-    static bool Request(Kind kind, string unit)
+    /// <summary>Loads a registered unit and raises its load events, or its failed event.</summary>
+    static bool Request(Kind kind, string unit, Action<string> failed, params Action<string>[] loadEvents)
     {
-        if (!registered.Contains((kind, unit))) return false;
+        if (!registered.Contains((kind, unit)))
+        {
+            failed?.Invoke("unit not registered: " + unit);
+            return false;
+        }
         loaded.Add((kind, unit));
+        foreach (var e in loadEvents) e?.Invoke(unit);
         return true;
     }
 
-    /// <summary>True when a loaded ad was taken for showing.</summary>
-    static bool Take(Kind kind, string unit) { return loaded.Remove((kind, unit)); }
+    /// <summary>Takes a loaded ad for showing, or raises the shown-failed event.</summary>
+    static bool Show(Kind kind, string unit, Action<string> shownFailed)
+    {
+        if (!loaded.Remove((kind, unit)))
+        {
+            shownFailed?.Invoke(unit);
+            return false;
+        }
+        Debug.Log("Mintegral stand-in: " + kind + " ad shown");
+        return true;
+    }
 
     public static void requestInterstitialVideoAd(string unit)
     {
-        if (!Request(Kind.InterstitialVideo, unit)) { MintegralManager.Raise(MintegralManager.onInterstitialVideoFailedEvent, "unit not registered: " + unit); return; }
-        MintegralManager.Raise(MintegralManager.onInterstitialVideoLoadSuccessEvent, unit);
-        MintegralManager.Raise(MintegralManager.onInterstitialVideoLoadedEvent, unit);
+        Request(Kind.InterstitialVideo, unit, MintegralManager.onInterstitialVideoFailedEvent, MintegralManager.onInterstitialVideoLoadSuccessEvent, MintegralManager.onInterstitialVideoLoadedEvent);
     }
 
     public static void requestRewardedVideo(string unit)
     {
-        if (!Request(Kind.RewardedVideo, unit)) { MintegralManager.Raise(MintegralManager.onRewardedVideoFailedEvent, "unit not registered: " + unit); return; }
-        MintegralManager.Raise(MintegralManager.onRewardedVideoLoadSuccessEvent, unit);
-        MintegralManager.Raise(MintegralManager.onRewardedVideoLoadedEvent, unit);
+        Request(Kind.RewardedVideo, unit, MintegralManager.onRewardedVideoFailedEvent, MintegralManager.onRewardedVideoLoadSuccessEvent, MintegralManager.onRewardedVideoLoadedEvent);
     }
 
     public static void requestInterActiveAd(string unit)
     {
-        if (!Request(Kind.InterActive, unit)) { MintegralManager.Raise(MintegralManager.onInterActiveFailedEvent, "unit not registered: " + unit); return; }
-        MintegralManager.Raise(MintegralManager.onInterActiveLoadedEvent, unit);
-        MintegralManager.Raise(MintegralManager.onInterActiveMaterialLoadedEvent, unit);
+        Request(Kind.InterActive, unit, MintegralManager.onInterActiveFailedEvent, MintegralManager.onInterActiveLoadedEvent, MintegralManager.onInterActiveMaterialLoadedEvent);
     }
 
     public static void requestInterstitialAd(string unit)
     {
-        if (!Request(Kind.Interstitial, unit)) { MintegralManager.Raise(MintegralManager.onInterstitialFailedEvent, "unit not registered: " + unit); return; }
-        MintegralManager.onInterstitialLoadedEvent?.Invoke();
+        if (Request(Kind.Interstitial, unit, MintegralManager.onInterstitialFailedEvent)) MintegralManager.onInterstitialLoadedEvent?.Invoke();
     }
 
     public static bool isVideoReadyToPlay(string unit) { return loaded.Contains((Kind.RewardedVideo, unit)); }
 
     public static void showInterstitialVideoAd(string unit)
     {
-        if (!Take(Kind.InterstitialVideo, unit)) { MintegralManager.Raise(MintegralManager.onInterstitialVideoShownFailedEvent, unit); return; }
-        Debug.Log("Mintegral stand-in: interstitial video shown");
-        MintegralManager.Raise(MintegralManager.onInterstitialVideoShownEvent, unit);
-        MintegralManager.Raise(MintegralManager.onInterstitialVideoPlayCompletedEvent, unit);
-        MintegralManager.Raise(MintegralManager.onInterstitialVideoDismissedEvent, unit);
+        if (!Show(Kind.InterstitialVideo, unit, MintegralManager.onInterstitialVideoShownFailedEvent)) return;
+        MintegralManager.onInterstitialVideoShownEvent?.Invoke(unit);
+        MintegralManager.onInterstitialVideoPlayCompletedEvent?.Invoke(unit);
+        MintegralManager.onInterstitialVideoDismissedEvent?.Invoke(unit);
     }
 
     public static void showInterstitialAd(string unit)
     {
-        if (!Take(Kind.Interstitial, unit)) { MintegralManager.Raise(MintegralManager.onInterstitialShownFailedEvent, unit); return; }
-        Debug.Log("Mintegral stand-in: interstitial picture shown");
+        if (!Show(Kind.Interstitial, unit, MintegralManager.onInterstitialShownFailedEvent)) return;
         MintegralManager.onInterstitialShownEvent?.Invoke();
         MintegralManager.onInterstitialDismissedEvent?.Invoke();
     }
 
     public static void showRewardedVideo(string unit, string rewardId, string userId)
     {
-        if (!Take(Kind.RewardedVideo, unit)) { MintegralManager.Raise(MintegralManager.onRewardedVideoShownFailedEvent, unit); return; }
-        Debug.Log("Mintegral stand-in: rewarded video shown");
+        if (!Show(Kind.RewardedVideo, unit, MintegralManager.onRewardedVideoShownFailedEvent)) return;
         MintegralManager.onRewardedVideoShownEvent?.Invoke();
-        MintegralManager.Raise(MintegralManager.onRewardedVideoPlayCompletedEvent, unit);
+        MintegralManager.onRewardedVideoPlayCompletedEvent?.Invoke(unit);
         MintegralManager.onRewardedVideoClosedEvent?.Invoke(new MintegralManager.MTGRewardData { converted = true });
     }
 
     public static void showInterActiveAd(string unit)
     {
-        if (!Take(Kind.InterActive, unit)) { MintegralManager.Raise(MintegralManager.onInterActiveShownFailedEvent, unit); return; }
-        Debug.Log("Mintegral stand-in: interactive ad shown");
-        MintegralManager.Raise(MintegralManager.onInterActiveShownEvent, unit);
-        MintegralManager.Raise(MintegralManager.onInterActiveDismissedEvent, unit);
+        if (!Show(Kind.InterActive, unit, MintegralManager.onInterActiveShownFailedEvent)) return;
+        MintegralManager.onInterActiveShownEvent?.Invoke(unit);
+        MintegralManager.onInterActiveDismissedEvent?.Invoke(unit);
     }
 
     public static void cleanAllVideoFileCache(string unit) { }
@@ -126,8 +130,6 @@ public class MintegralManager
 
         public override string ToString() { return "converted: " + converted; }
     }
-
-    internal static void Raise(Action<string> e, string arg) { e?.Invoke(arg); }
 
     public static Action<string> onInterstitialVideoLoadSuccessEvent;
     public static Action<string> onInterstitialVideoLoadedEvent;

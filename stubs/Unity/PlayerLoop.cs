@@ -152,7 +152,6 @@ namespace UnityEngine
             if (parent != null)
             {
                 copy.transform.SetParent(parent, false);
-                copy.scene = null;
             }
             else
             {

@@ -94,7 +94,8 @@ public class UpgradeCarPanel : MonoBehaviour
     private void OnAdsComplete()
     {
         Close();
-        // Places the next car on the terrace that merged.
+        // Places the next car on the terrace that merged, then tells the board's listeners.
         Singleton<ComposeManager>.instance.OnFillItem(carIdx + 1, terrace);
+        Singleton<ComposeManager>.instance.ComposeChangeCallBack?.Invoke(Singleton<ComposeManager>.instance.OnGetItemData());
     }
 }

@@ -11,11 +11,13 @@ public class BoardTests
     [Fact]
     public void BuyingACarPaysItsPriceAndRaisesTheNext()
     {
-        var play = Play.Run("wait 2\nshow " + BuyBtn + "/Cost\nclick " + BuyBtn + "\nshow " + BuyBtn + "/Cost\nquit\n",
-            Play.Saved(",\"Money\":\"1000\"" + Play.Board()));
+        var play = Play.Run("wait 2\nshow " + BuyBtn + "/Cost\nclick " + BuyBtn + "\nshow " + BuyBtn + "/Cost\nwait 0.5\nshow UIManager/Money/bg/Text\nquit\n",
+            Play.Saved(",\"Money\":\"1050\"" + Play.Board()));
         Assert.Equal("237", play.Out("show " + BuyBtn + "/Cost", 0)[0].Split('"')[1]);
         Assert.Equal("251", play.Text(BuyBtn + "/Cost"));
-        Assert.Equal(1000 - 236.52, play.Money, 0.01);
+        Assert.Equal(1050 - 236.52, play.Money, 0.01);
+        // The coin label went from "1.1k" to the shorter new amount, with nothing left of the old text.
+        Assert.Equal("813", play.Text("UIManager/Money/bg/Text"));
         Assert.Equal(new[] { 0, -1, -1, -1, -1 }, play.Cells());
         Assert.Equal(2, play.Int("BuyCount_0"));
     }

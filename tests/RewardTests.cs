@@ -123,10 +123,12 @@ public class RewardTests
     public void AMergeAtCarLevel10OrMoreOffersAFreeUpgradeThroughAnAd()
     {
         const string panel = "UIManager/MainUI/UpgradeCarPanel/BG/";
-        var play = Play.Run("wait 91\ndrag " + Cell(0) + "/panel " + Cell(1) + "/panel\nwait 0.5\nshow " + panel + "CarImg\nclick " + panel + "AdsBtn\nwait 0.5\nquit\n",
+        var play = Play.Run("wait 91\ndrag " + Cell(0) + "/panel " + Cell(1) + "/panel\nwait 0.5\nshow " + panel + "CarImg\nclick " + panel + "AdsBtn\nwait 0.5\nshow UIManager/MainUI/BG/IncomeText\nquit\n",
             Play.Saved(",\"CarLevel\":10" + Play.Board(6, 6)));
         Assert.Equal("ComposeResources/TerraceSprite/8", play.Image(panel + "CarImg"));
         Assert.Equal(new[] { -1, 8, -1, -1, -1 }, play.Cells());
+        // The income total is the upgraded car's at once, not the merged car's "100".
+        Assert.Equal("220", play.Text("UIManager/MainUI/BG/IncomeText"));
     }
 
     [Fact]

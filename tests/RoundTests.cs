@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>The crash-driving round, from Play to the results, and what it pays.</summary>
@@ -65,10 +66,14 @@ public class RoundTests
     {
         for (int seed = 1; seed < 50; seed++)
         {
-            var play = Play.Run(Start + "enter PropCoin(Clone) Player\nenter PropDiamond(Clone) Player\nshow UIManager/GamePanel\n" + Crash + Boom
+            // Nine enters, more than the map has coins: each coin counts once and the rest find none.
+            var play = Play.Run(Start + "show Map0(Clone)\n" + string.Concat(Enumerable.Repeat("enter PropCoin(Clone) Player\n", 9))
+                + "enter PropDiamond(Clone) Player\nshow UIManager/GamePanel\n" + Crash + Boom
                 + "show UIManager/ResPanel\nclick " + Res + "GetBtn\nquit\n", Play.Saved(), seed: seed);
             if (play.Out("enter PropDiamond(Clone) Player").Contains("no active object named PropDiamond(Clone)")) continue;
-            Assert.Equal("+1%", play.Text("UIManager/GamePanel/GetMoney/muti/num"));
+            int coins = play.Out("show Map0(Clone)").Count(l => Regex.IsMatch(l, @"/PropCoin\(Clone\)(\[\d+\])?$"));
+            Assert.Equal("+" + coins + "%", play.Text("UIManager/GamePanel/GetMoney/muti/num"));
+            Assert.Contains("no active object named PropCoin(Clone)", play.Out("enter PropCoin(Clone) Player"));
             Assert.Equal("1", play.Text(Res + "DiamondText"));
             Assert.Equal(1, play.Int("Diamond"));
             return;

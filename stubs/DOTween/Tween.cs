@@ -212,8 +212,10 @@ namespace DG.Tweening
             return Tweener.Make(() => getter(), v => setter(v), endValue, duration,
                 (a, b, f) =>
                 {
-                    int n = f >= 1 ? b.Length : (int)(b.Length * Math.Max(0, f));
-                    return b.Substring(0, n) + (a.Length > n ? a.Substring(n) : "");
+                    // The new text's head grows while the old text's rest gives way, down to the end value.
+                    f = Math.Clamp(f, 0, 1);
+                    int n = (int)(b.Length * f), end = Math.Min(a.Length, (int)Math.Round(a.Length + (b.Length - a.Length) * f));
+                    return b.Substring(0, n) + (end > n ? a.Substring(n, end - n) : "");
                 }, null);
         }
     }

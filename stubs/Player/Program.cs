@@ -107,7 +107,9 @@ static class Program
                 break;
             case "hit":
             case "enter":
-                var target = PlayerLoop.AllObjects().FirstOrDefault(g => g.name == c[1] && g.activeInHierarchy);
+                // A switched-off collider takes no contacts: such an object is passed over for the next one.
+                var target = PlayerLoop.AllObjects().FirstOrDefault(g => g.name == c[1] && g.activeInHierarchy
+                    && !g.components.OfType<Collider>().Any(own => !own.enabled));
                 if (target == null) { Console.WriteLine("no active object named " + c[1]); break; }
                 var other = new GameObject(c.Length > 3 ? c[3] : c[2], null) { tag = c[2] };
                 var collider = other.AddComponent<BoxCollider>();

@@ -14,8 +14,8 @@ using UnityEngine;
 public class ADSManager : Singleton<ADSManager>
 {
     /// <summary>
-    /// Outcome of the latest rewarded video close. Waiting is only the start value, since no shown
-    /// code sets the state back to it after a close.
+    /// Outcome of the latest rewarded video close. OnRewardDealWith sets it back to Waiting once
+    /// the outcome is dealt with.
     /// </summary>
     enum RewardState
     {
@@ -247,10 +247,11 @@ public class ADSManager : Singleton<ADSManager>
     /// </summary>
     void OnRewardDealWith()
     {
-        // Given and Abandon each run their own callback, and Waiting runs neither. The state is
-        // not reset here, so a later call repeats the last outcome.
+        // Given and Abandon each run their own callback, and Waiting runs neither. The state goes
+        // back to Waiting, so a later call does not repeat the last outcome.
         if(rewardState == RewardState.Given) RewardGivenCallback?.Invoke();
         if (rewardState == RewardState.Abandon) RewardAbandonCallback?.Invoke();
+        rewardState = RewardState.Waiting;
     }
     /// <summary>
     /// 相应广告函数
@@ -416,8 +417,8 @@ public class ADSManager : Singleton<ADSManager>
     }
     void onInterActiveDismissedEvent(string errorMsg)
     {
-        // Runs OnRewardDealWith with the state left by the last rewarded video close, so it
-        // repeats that outcome. Before any close the state is Waiting and nothing fires.
+        // Runs OnRewardDealWith with the state left by a rewarded video close that is not yet dealt
+        // with; once dealt with the state is Waiting and nothing fires.
         OnRewardDealWith();
         Debug.Log("onInterActiveDismissedEvent: " + errorMsg);
     }

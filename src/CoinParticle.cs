@@ -3,8 +3,8 @@
  * they first brake to a stop, then slide to the target's origin, where a trigger kills them and
  * plays one coin sound for each arrival. Start must run before SetTarget or either Play method,
  * because it fetches the child particle system. Update moves particles only while isPlay is set.
- * Once no particles remain, it stops the system, runs the callback given to OnComplete and hides
- * the system.
+ * Once no particles remain, it stops the system, runs the callback given to OnComplete, or the
+ * one given to Play, and hides the system.
  */
 using System;
 using System.Collections;
@@ -62,6 +62,7 @@ public class CoinParticle : MonoBehaviour
 
     public void Play(int count, Action callback = null)
     {
+        if (callback != null) callBack = callback;
         var emission = particleSys.emission;
         // Turning emission off leaves only the count particles emitted here.
         emission.enabled = false;

@@ -51,7 +51,7 @@ public class ComposeLevelManager : Singleton<ComposeLevelManager>
         double changeExpValue = Mathf.Pow(2, value);
         atSurplusLevelUp -= changeExpValue;
         //升级
-        if (atSurplusLevelUp <= 0)
+        while (atSurplusLevelUp <= 0)
         {
             atLevel++;
             OnLevelUpCallBack?.Invoke(atLevel);

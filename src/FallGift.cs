@@ -80,6 +80,7 @@ public class FallGift : MonoBehaviour
         if (pathTween != null && !pathTween.IsPlaying() && Singleton<ADSManager>.instance.isRewardCache)
         {
             pathTween.PlayForward();
+            gameObject.SetActive(true);
             return true;
         }
         return false;

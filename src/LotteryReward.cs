@@ -220,7 +220,7 @@ public class Box
     {
         anim.Play("Normal");
 
-        btn.interactable = true;
+        btn.interactable = !isAds;
         diamondTran.gameObject.SetActive(false);
         moneyTran.gameObject.SetActive(false);
         carImg.gameObject.SetActive(false);

@@ -4,8 +4,8 @@
  * by stopSpeed until it reaches zero, and after that its position is stepped toward the target by
  * moveSpeed. The target's collider is set as a trigger: entering plays a coin sound, and being
  * inside kills the particle. When no particles are left, the system stops, the stored callback
- * runs and the child is deactivated. Start fetches the system, so SetTarget and Play need Start to
- * have run first.
+ * runs once and is cleared, and the child is deactivated. Start fetches the system, so SetTarget
+ * and Play need Start to have run first.
  */
 using System;
 using System.Collections;
@@ -162,6 +162,7 @@ public class ParticleToTarget : MonoBehaviour
             print("stop");
             particleSys.Stop();
             callBack?.Invoke();
+            callBack = null;
             isPlay = false;
             particleSys.gameObject.SetActive(false);
         }

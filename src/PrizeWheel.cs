@@ -161,12 +161,12 @@ public class PrizeWheel : MonoBehaviour
         mask.SetActive(true);
         RandomPrize();
         // The target angle equals prizeEuler modulo 360, so the wheel comes to rest on the chosen
-        // angle.
+        // angle after 14 to 15 full turns.
         var v3 = new Vector3(0, 0, -5400 + prizeEuler);
         Singleton<SoundManager>.instance.PlaySound("Spin");
         // The 0.2 s delay plus the 4.2 s spin keep the mask up until OnComplete opens the result
         // and clears it.
-        roll.DOLocalRotate(v3, 4.2f, RotateMode.Fast).SetDelay(0.2f).SetEase(Ease.InOutCubic).OnComplete(() =>
+        roll.DOLocalRotate(v3, 4.2f, RotateMode.FastBeyond360).SetDelay(0.2f).SetEase(Ease.InOutCubic).OnComplete(() =>
           {
               Singleton<SoundManager>.instance.PlaySound("Bonus");
               prizeRes.Open(prizeType, prizeNum, isAds);

@@ -74,6 +74,7 @@ public class ResPanel
         adsScore.text = Singleton<NumberShorten>.instance.OnNumberShorten(score * scoreMuti);
 
         getBtn.interactable = true;
+        adsBtn.interactable = true;
 
         adsBtn.transform.DOScale(0, 0.2f).From().SetDelay(1.2f).SetEase(Ease.OutBack);
         getBtn.transform.DOScale(0, 0.2f).From().SetDelay(1.5f).SetEase(Ease.OutBack);
@@ -101,6 +102,7 @@ public class ResPanel
     void OnClickGet()
     {
         getBtn.interactable = false;
+        adsBtn.interactable = false;
         GetMoney(false);
         MonoSingleton<UIManager>.instance.ToMainUI(MonoSingleton<LeadSystem>.instance.isLead);
         Close();
@@ -116,6 +118,9 @@ public class ResPanel
 
     void OnGetRewardAdsCoin()
     {
+        if (!getBtn.interactable) return;
+        getBtn.interactable = false;
+        adsBtn.interactable = false;
         GetMoney(true);
         MonoSingleton<UIManager>.instance.ToMainUI(true);
         Close();

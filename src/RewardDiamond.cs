@@ -69,13 +69,12 @@ public class RewardDiamond : MonoBehaviour
     private void OnAdsComplete()
     {
         GameData.instance.ChangeDiamond(num);
+        MonoSingleton<UIManager>.instance.PlayDiamondParticle(num);
 
         count--;
         num = maxNum - count;
         PlayerPrefs.SetInt(Pref_DiamondCount, count);
         Refresh();
-
-        MonoSingleton<UIManager>.instance.PlayDiamondParticle(num);
     }
 
     private void Refresh()

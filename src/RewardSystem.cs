@@ -254,7 +254,7 @@ public class RewardSystem : MonoSingleton<RewardSystem>
         }
         if (fallDiamondTimer != null)
         {
-            if (GiftType.Money == type || type == GiftType.ALL)
+            if (GiftType.Diamond == type || type == GiftType.ALL)
             {
                 fallDiamondTimer.Pause();
                 fallDiamond.PauseFall();

@@ -45,7 +45,7 @@ public class SoundManager : Singleton<SoundManager>
 
     public void PlayBGM(string name, bool loop = true)
     {
-        if (_enabledSound == 0)
+        if (_enabledBGM == 0)
             return;
         // Any running track is stopped before the new one starts, so only one track is tracked.
         StopBGM();

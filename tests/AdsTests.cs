@@ -27,6 +27,9 @@ public class AdsTests
         ads.OnShowRewardAd();
         Assert.Equal(1, given);
         Assert.Equal(0, abandoned);
+        // An interactive ad dismissed later gives no second reward.
+        ads.OnShowActiveAd();
+        Assert.Equal(1, given);
     }
 
     [Fact]

@@ -127,6 +127,11 @@ public class PartsTests
         Assert.True(root.transform.Find("BG/BoxGroup/Box1/Ads").gameObject.activeSelf);
         Assert.False(root.transform.Find("BG/BoxGroup/Box0/Ads").gameObject.activeSelf);
         Assert.False(root.transform.Find("BG/BoxGroup/Box0").GetComponent<Button>().interactable);
+        // With the free pick used, tapping another box's body opens nothing.
+        Tap(root.transform.Find("BG/BoxGroup/Box1").gameObject);
+        Fresh.Frames(1.5f);
+        Assert.Equal(0, PlayerPrefs.GetInt("LottCount"));
+        Assert.True(root.transform.Find("BG/BoxGroup/Box1/Ads").gameObject.activeSelf);
     }
 
     [Fact]
@@ -186,6 +191,34 @@ public class PartsTests
         Fresh.Frames(1.1f);
         Assert.Equal(1, calls);
         Assert.False(particles.activeSelf);
+    }
+
+    [Fact]
+    public void ACoinParticleCallsBackWhatPlayWasGiven()
+    {
+        Fresh.Engine();
+        var root = new GameObject("Coins");
+        root.transform.Find("Particles").gameObject.AddComponent<ParticleSystem>();
+        var coins = root.AddComponent<CoinParticle>();
+        Fresh.Frames(0.02f);
+        int calls = 0;
+        coins.Play(5, () => calls++);
+        Fresh.Frames(1.1f);
+        Assert.Equal(1, calls);
+    }
+
+    [Fact]
+    public void MusicFollowsTheMusicSwitchAlone()
+    {
+        Fresh.Engine();
+        var sound = SoundManager.instance;
+        sound.EnableBGM(false);
+        sound.PlayBGM("Bgm");
+        Assert.Equal(-1, sound.GetBGMVolume());
+        sound.EnableBGM(true);
+        sound.EnableSound(false);
+        sound.PlayBGM("Bgm");
+        Assert.NotEqual(-1, sound.GetBGMVolume());
     }
 
     [Fact]

@@ -1,4 +1,6 @@
 using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Rewards: level-ups, the daily sign-in, the wheel, daily diamonds, gifts and free cars, the shop.</summary>
@@ -70,6 +72,23 @@ public class RewardTests
     }
 
     [Fact]
+    public void TheWheelTurnsFourteenTimesAndMoreBeforeItStops()
+    {
+        Fresh.Game();
+        var bg = RewardSystem.instance.transform.Find("PrizeWheel/BG");
+        var roll = bg.Find("RollBG/Roll");
+        bg.Find("PlayBtn").GetComponent<Button>().onClick.Invoke();
+        float turned = 0, last = roll.eulerAngles.z;
+        for (int i = 0; i < 250; i++)
+        {
+            PlayerLoop.Frame(0.02f);
+            turned += System.Math.Abs(((roll.eulerAngles.z - last) % 360 + 540) % 360 - 180);
+            last = roll.eulerAngles.z;
+        }
+        Assert.InRange(turned, 14 * 360, 15 * 360);
+    }
+
+    [Fact]
     public void DailyDiamondsComeWithAnAdFiveTimesADayThenTheButtonIsOff()
     {
         const string btn = "UIManager/MainUI/BG/DiamondBtn";
@@ -78,6 +97,14 @@ public class RewardTests
         Assert.Equal("0/5", play.Text(btn + "/count"));
         Assert.EndsWith("(can't be pressed)", play.Line(btn));
         Assert.Equal(0, play.Int("DiamondCount"));
+    }
+
+    [Fact]
+    public void AFallingGiftLeftForARoundFallsOnAfterItAndCanStillBeTaken()
+    {
+        var play = Play.Run("wait 34\nclick UIManager/MainUI/BG/PlayBtn\nwait 2\nhit PlayerCar_0(Clone) Car\nwait 2.5\nclick UIManager/GamePanel/BoomBtn\nwait 8\n"
+            + "click UIManager/ResPanel/BG/GetBtn\nwait 1\nclick RewardSystem/FallCar/Car\nwait 1\nquit\n", Play.Saved(Play.Board()));
+        Assert.Equal(new[] { 0, 0, 0, -1, -1 }, play.Cells("giftItemIndexData"));
     }
 
     [Fact]

@@ -14,7 +14,7 @@ public class RoundTests
     public void ARoundPaysItsScoreAndItsHitsAsCrashExp()
     {
         var play = Play.Run(Start + "hold UIManager/GamePanel/Left 0.5\nhit Car_Police(Clone) PlayerColl\nshow UIManager/GamePanel\n" + Crash + Boom
-            + "show EffectSystem\nshow UIManager/ResPanel\nshow UIManager/GamePanel/Hit/Text\nclick " + Res + "GetBtn\nwait 1\nshow UIManager/MainUI/BG/PlayBtn\nquit\n",
+            + "show EffectSystem\nshow UIManager/ResPanel\nshow UIManager/GamePanel/Hit/Text\nclick " + Res + "GetBtn\nclick " + Res + "AdsBtn\nwait 1\nshow UIManager/MainUI/BG/PlayBtn\nquit\n",
             Play.Saved(",\"Money\":\"1000\""), seed: 1);
         // A traffic car hit while playing pays 2, doubled.
         Assert.Equal("+4", play.Out("show UIManager/GamePanel").First(l => l.StartsWith("UIManager/GamePanel/GetMoney/Text")).Split('=')[1].Trim('"'));

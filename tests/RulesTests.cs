@@ -94,6 +94,11 @@ public class RulesTests
         Assert.Equal(1, compose.atLevel);
         Assert.Equal(0.125f, ratio);
         Assert.Equal("14", PlayerPrefs.GetString("atSurplusLevelUp"));
+        // 64 exp with 14 to go at level 1 passes level 2 (32 to go) too, leaving 46 of level 3's 64.
+        compose.OnAddExp(6);
+        Assert.Equal(3, compose.atLevel);
+        Assert.Equal("46", PlayerPrefs.GetString("atSurplusLevelUp"));
+        Assert.Equal(3, PlayerPrefs.GetInt("atLevel"));
         PlayerPrefs.SetString("atSurplusLevelUp", "100");
         compose.InitData();
         Assert.Equal(0.5f, compose.GetAtLevelRatio());

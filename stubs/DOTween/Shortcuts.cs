@@ -86,6 +86,7 @@ namespace DG.Tweening
         {
             return Tweener.Make(getter, setter, Quaternion.Euler(endValue), duration, (a, b, f) => mode == RotateMode.LocalAxisAdd
                 ? Quaternion.Mul(a, Quaternion.Euler(endValue * f))
+                : mode == RotateMode.FastBeyond360 ? Quaternion.Euler(Lerp(a.eulerAngles, endValue, f))
                 : Quaternion.Slerp(a, b, f), target);
         }
 

@@ -46,6 +46,7 @@ namespace DG.Tweening
     public enum RotateMode
     {
         Fast,
+        FastBeyond360,
         LocalAxisAdd
     }
 

@@ -4,7 +4,7 @@
  */
 using UnityEngine;
 
-[SerializeField]
+[System.Serializable]
 public class WeldaDorAppConfig : ScriptableObject
 {
     public bool isAuditing;

@@ -109,7 +109,7 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className, true) { }
     }
 
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {
     }

@@ -41,8 +41,8 @@ public class CameraManager : MonoBehaviour
         if (target)
         {
             this.target = target;
-            // Matches the follow offset, so enabling follow later starts without a jump.
-            tran.position = target.position + new Vector3(-15, 8, 0);
+            // Placed at the follow offset, so enabling follow later starts without a jump.
+            tran.position = target.position + offset;
             tran.rotation = Quaternion.Euler(cameraStartR3);
         }
     }

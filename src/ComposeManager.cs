@@ -12,7 +12,7 @@ public class ComposeManager : Singleton<ComposeManager>
     public Action<int> OnRemoveTerraceCallBack = null;
     
     //普通果树种类数量 
-    private readonly int terraceSpriteCount = 35;
+    private readonly int terraceSpriteCount = GameDefine.MaxPlayerCar;
 
     private readonly int specialTerraceSpriteCount = 3;
     

@@ -35,7 +35,7 @@ public class GamePanel : MonoBehaviour
         hitText = tran.Find("Hit/Text").GetComponent<Text>();
 
 
-        EventSystem.Register(101, OnCarEnterRoad);
+        EventSystem.Register(EventDefine.GAME_ENTER_ROAD, OnCarEnterRoad);
 
         gameObject.SetActive(false);
     }

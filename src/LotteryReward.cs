@@ -21,7 +21,7 @@ public class LotteryReward : MonoBehaviour
         cg = transform.Find("Prize").GetComponent<CanvasGroup>();
 
         //初始化4个盒子
-        boxes = new Box[4];
+        boxes = new Box[boxNum];
 
         Transform boxGroup = transform.Find("BG/BoxGroup");
         for (int i = 0; i < boxGroup.childCount; i++)
@@ -124,7 +124,7 @@ public class LotteryReward : MonoBehaviour
             }
         }
         openCount++;
-        if (openCount >= 4)
+        if (openCount >= boxNum)
         {
             Invoke(nameof(ResetLottery), 3);
         }
@@ -144,7 +144,7 @@ public class LotteryReward : MonoBehaviour
             b.OpenBox();
 
             openCount++;
-            if (openCount >= 4)
+            if (openCount >= boxNum)
             {
                 Invoke(nameof(ResetLottery), 3);
             }

@@ -10,7 +10,7 @@ public class OfflineSystem : Singleton<OfflineSystem>
         if (lastTime > 0)
         {
             var time = TimeUtils.GetCurrTimestampS() - lastTime;
-            time = time > 3600 ? 3600 : time;
+            time = time > GameDefine.MAX_OFFLINE_TIME ? GameDefine.MAX_OFFLINE_TIME : time;
             var num = income * time * 0.25d;
             MonoSingleton<UIManager>.instance.ShowOffLine(num, time);
         }

@@ -142,7 +142,7 @@ public class ShopItem : MonoBehaviour
                 RefreshCoinPrice();
                 MonoSingleton<UIManager>.instance.RefreshMoney();
             }
-            Framework.EventSystem.Broadcast(204);
+            Framework.EventSystem.Broadcast(EventDefine.UI_MAIN_BUY);
         }
         else
         {
@@ -162,7 +162,7 @@ public class ShopItem : MonoBehaviour
                 MonoSingleton<UIManager>.instance.RefreshDiamond();
                 PhonePluginHelper.instance.OnPurchase("钻石买车" + (idx), 1, diamondPrice);
             }
-            Framework.EventSystem.Broadcast(204);
+            Framework.EventSystem.Broadcast(EventDefine.UI_MAIN_BUY);
         }
         else
         {

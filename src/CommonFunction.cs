@@ -33,9 +33,9 @@ public class CommonFunction : Singleton<CommonFunction>
     }
     public string OnGetMinuteWithSecond(int value)
     {
-        string M = value / 60 < 10 ? ("0" + value / 60).ToString() : (value / 60).ToString();
+        string M = value / 60 < 10 ? "0" + value / 60 : (value / 60).ToString();
         // E.g. 125 gives "02:05"; minutes are not capped, so 3725 gives "62:05".
-        string S = value % 60 < 10 ? ("0" + value % 60).ToString() : (value % 60).ToString();
+        string S = value % 60 < 10 ? "0" + value % 60 : (value % 60).ToString();
         return M + ":" + S;
     }
     private Tweener ScaleTweener;

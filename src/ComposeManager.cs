@@ -102,10 +102,8 @@ public class ComposeManager : Singleton<ComposeManager>
 
         giftObjectPool = new ObjectPool(() =>
         {
-            var gift =
-                GameObject.Instantiate(Resources.Load<Image>("ComposeResources/fallGiftItem"),
+            return GameObject.Instantiate(Resources.Load<Image>("ComposeResources/fallGiftItem"),
                     myTransform);
-            return gift;
         });
         
         //添加界面位置数据

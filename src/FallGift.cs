@@ -57,8 +57,7 @@ public class FallGift : MonoBehaviour
 
         for (int i = 0; i < paths.Length; i++)
         {
-            var x = Random.Range(-250f, 250f);
-            paths[i].x = x;
+            paths[i].x = Random.Range(-250f, 250f);
         }
 
         tran.localPosition = paths[0];

@@ -435,8 +435,7 @@ public class GameManager : MonoSingleton<GameManager>
     {
         // Loads the car prefab named after the enum member.
         GameObject item = Instantiate(Resources.Load<GameObject>("Prefabs/Car/" + carType.ToString()), Vector3.zero, Quaternion.identity);
-        AutoCar car = item.GetComponent<AutoCar>();
-        return car;
+        return item.GetComponent<AutoCar>();
     }
     private void OnAutoCarEnabled(object obj)
     {

@@ -212,8 +212,8 @@ public class Box
         this.adsBtn = tran.Find("Ads").GetComponent<Button>();
         load = adsBtn.transform.Find("loading").gameObject;
 
-        Singleton<ADSManager>.instance.WaitingRewardCallback += () => load.gameObject.SetActive(true);
-        Singleton<ADSManager>.instance.RewardCompleteCallback += () => load.gameObject.SetActive(false);
+        Singleton<ADSManager>.instance.WaitingRewardCallback += () => load.SetActive(true);
+        Singleton<ADSManager>.instance.RewardCompleteCallback += () => load.SetActive(false);
 
     }
     public void Reset(bool isAds)
@@ -294,9 +294,7 @@ public class Box
         //50%概率 金币
         else
         {
-            double gold = 0;
-
-            gold = Singleton<GameData>.instance.CalculateCrashMoney() * 15 * UnityEngine.Random.Range(120, 250);
+            double gold = Singleton<GameData>.instance.CalculateCrashMoney() * 15 * UnityEngine.Random.Range(120, 250);
 
             if (r >= 40)
             {

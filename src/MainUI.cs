@@ -72,7 +72,7 @@ public class MainUI : MonoBehaviour
             CarGroup[i] = Cars.transform.Find("Car" + (i + 1)).gameObject;
         }
 
-        doubleCoinParticle = GameObject.Find("CarCamera/chezhantai/CoinParticles").gameObject;
+        doubleCoinParticle = GameObject.Find("CarCamera/chezhantai/CoinParticles");
         doubleCoinParticle.SetActive(false);
 
         incomeText = transform.Find("BG/IncomeText").GetComponent<Text>();
@@ -305,7 +305,7 @@ public class MainUI : MonoBehaviour
         {
             MonoSingleton<UIManager>.instance.DoubleMoney(false);
 
-            mutiTimeText.transform.parent.transform.gameObject.SetActive(false);
+            mutiTimeText.transform.parent.gameObject.SetActive(false);
             adsBtn.interactable = Singleton<ADSManager>.instance.isRewardCache;
 
             mutiTween = null;

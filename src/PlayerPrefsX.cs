@@ -53,7 +53,7 @@ public static class PlayerPrefsX
             for (int i = 0; i < StrArr.Length; i++)
             {
                 // A stored "a|b" comes back as ["a", "b"].
-                list.Add(Convert.ToString(StrArr[i]));
+                list.Add(StrArr[i]);
             }
             return list;
         }

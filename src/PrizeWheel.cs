@@ -68,11 +68,11 @@ public class PrizeWheel : MonoBehaviour
         // and hide it when done.
         Singleton<ADSManager>.instance.WaitingRewardCallback += () =>
         {
-            load.gameObject.SetActive(true);
+            load.SetActive(true);
         };
         Singleton<ADSManager>.instance.RewardCompleteCallback += () =>
         {
-            load.gameObject.SetActive(false);
+            load.SetActive(false);
         };
         InitData();
         gameObject.SetActive(false);

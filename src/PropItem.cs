@@ -34,9 +34,9 @@ public class PropItem : MonoBehaviour
         {
             // The collider is switched off first so one pickup cannot trigger twice.
             coll.enabled = false;
-            item.gameObject.SetActive(false);
-            area.gameObject.SetActive(false);
-            effect.gameObject.SetActive(true);
+            item.SetActive(false);
+            area.SetActive(false);
+            effect.SetActive(true);
             Singleton<SoundManager>.instance.PlaySound("GetProp");
             switch (type)
             {

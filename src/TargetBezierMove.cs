@@ -40,17 +40,15 @@ public class TargetBezierMove : MonoBehaviour
             GameObject obj = objectPool.Get() as GameObject;
             obj.transform.position = startPos;
 
-            var target = targetPos;
-
             // Copy 0 starts with no delay, so the callback fires when that first copy arrives, not
             // the last one.
             if (i == 0 && callBack != null)
             {
-                MoveToTarget(obj, startPos, target, duration, i * delay, callBack);
+                MoveToTarget(obj, startPos, targetPos, duration, i * delay, callBack);
             }
             else
             {
-                MoveToTarget(obj, startPos, target, duration, i * delay);
+                MoveToTarget(obj, startPos, targetPos, duration, i * delay);
             }
         }
     }

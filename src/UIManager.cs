@@ -146,7 +146,7 @@ public class UIManager : MonoSingleton<UIManager>
         mask.gameObject.SetActive(true);
         // Fades out over 1 s, then deactivates the mask so it stops covering the UI, and only then
         // runs the callback.
-        var tween = mask.DOFade(0, 1).OnComplete(() =>
+        mask.DOFade(0, 1).OnComplete(() =>
         {
             mask.gameObject.SetActive(false);
             if (callback != null)

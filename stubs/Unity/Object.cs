@@ -93,8 +93,6 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
 
-        public GameObject gameObject { get { return this; } }
-
         public string tag { get { return _tag; } set { _tag = value; } }
 
         internal bool activeSelf { get { return activeSelfValue; } }

@@ -8,7 +8,7 @@ public class FallGift : MonoBehaviour
     RectTransform rectTransform;
     Button carBtn;
     Button moneyBtn;
-    Button DiamondBtn;
+    Button diamondBtn;
     Tween pathTween;
     TimerObject fallGiftTimer;
     private Vector3[] paths = new Vector3[5]
@@ -29,10 +29,10 @@ public class FallGift : MonoBehaviour
 
         carBtn = tran.Find("Car").GetComponent<Button>();
         moneyBtn = tran.Find("Money").GetComponent<Button>();
-        DiamondBtn = tran.Find("Diamond").GetComponent<Button>();
+        diamondBtn = tran.Find("Diamond").GetComponent<Button>();
         carBtn.onClick.AddListener(OnClickGift);
         moneyBtn.onClick.AddListener(OnClickGift);
-        DiamondBtn.onClick.AddListener(OnClickGift);
+        diamondBtn.onClick.AddListener(OnClickGift);
 
         tran.localPosition = paths[0];
         gameObject.SetActive(false);
@@ -40,12 +40,12 @@ public class FallGift : MonoBehaviour
         Singleton<ADSManager>.instance.RewardCompleteCallback += () => {
             carBtn.interactable = true;
             moneyBtn.interactable = true;
-            DiamondBtn.interactable = true;
+            diamondBtn.interactable = true;
         };
         Singleton<ADSManager>.instance.WaitingRewardCallback += () => {
             carBtn.interactable = false;
             moneyBtn.interactable = false;
-            DiamondBtn.interactable = false;
+            diamondBtn.interactable = false;
         };
     }
 
@@ -53,7 +53,7 @@ public class FallGift : MonoBehaviour
     {
         carBtn.gameObject.SetActive(type.Equals(GiftType.Car));
         moneyBtn.gameObject.SetActive(type.Equals(GiftType.Money));
-        DiamondBtn.gameObject.SetActive(type.Equals(GiftType.Diamond));
+        diamondBtn.gameObject.SetActive(type.Equals(GiftType.Diamond));
 
         for (int i = 0; i < paths.Length; i++)
         {

@@ -323,9 +323,9 @@ public class GameManager : MonoSingleton<GameManager>
     /// Every call counts as one hit whatever the amount, so hitCount is the number of calls, not a
     /// sum.
     /// </summary>
-    public void OnGetScore(double obj)
+    public void OnGetScore(double value)
     {
-        score += obj;
+        score += value;
         hitCount += 1;
         MonoSingleton<UIManager>.instance.RefreshGameUI();
     }

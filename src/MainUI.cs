@@ -236,14 +236,14 @@ public class MainUI : MonoBehaviour
 
     #region 数值计算与展示
 
-    private void ComposeChangeCallBack(List<int> obj)
+    private void ComposeChangeCallBack(List<int> itemData)
     {
         totalIncome = 0;
-        for (int i = 0; i < obj.Count; i++)
+        for (int i = 0; i < itemData.Count; i++)
         {
-            if (obj[i] > Singleton<PlayerData>.instance.CarLevel)
+            if (itemData[i] > Singleton<PlayerData>.instance.CarLevel)
             {
-                Singleton<PlayerData>.instance.SetCarLevel(obj[i]);
+                Singleton<PlayerData>.instance.SetCarLevel(itemData[i]);
                 Singleton<GameData>.instance.UpdateCarProperty();
                 newCarPanel.Open();
                 UpdateCar();
@@ -253,7 +253,7 @@ public class MainUI : MonoBehaviour
                 }
             }
 
-            totalIncome += Singleton<PlayerData>.instance.GetCarIncome(obj[i]);
+            totalIncome += Singleton<PlayerData>.instance.GetCarIncome(itemData[i]);
         }
 
         Singleton<OfflineSystem>.instance.SaveOfflineIncome(totalIncome);

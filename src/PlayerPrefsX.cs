@@ -44,7 +44,7 @@ public static class PlayerPrefsX
     /// When the key is missing, the returned default is the same list object the caller passed in,
     /// so changing it changes the caller's list.
     /// </summary>
-    public static List<string> GetStringArray(string key, List<string> defaultInt = null)
+    public static List<string> GetStringArray(string key, List<string> defaultList = null)
     {
         if (PlayerPrefs.HasKey(key))
         {
@@ -57,13 +57,13 @@ public static class PlayerPrefsX
             }
             return list;
         }
-        if (defaultInt == null)
+        if (defaultList == null)
         {
             return new List<string>();
         }
         else
         {
-            return defaultInt;
+            return defaultList;
         }
     }
 
@@ -94,7 +94,7 @@ public static class PlayerPrefsX
         return true;
     }
 
-    public static List<int> GetIntArray(string key, List<int> defaultInt = null)
+    public static List<int> GetIntArray(string key, List<int> defaultList = null)
     {
         if (PlayerPrefs.HasKey(key))
         {
@@ -107,31 +107,31 @@ public static class PlayerPrefsX
             }
             return list;
         }
-        if (defaultInt == null)
+        if (defaultList == null)
         {
             return new List<int>();
         }
         else
         {
-            return defaultInt;
+            return defaultList;
         }
     }
 
-    public static bool SetFloatArray(string key, List<float> intArray)
+    public static bool SetFloatArray(string key, List<float> floatArray)
     {
-        if (intArray.Count == 0)
+        if (floatArray.Count == 0)
         {
             return false;
         }
 
         StringBuilder stringBuilder = new StringBuilder();
-        for (int i = 0; i < intArray.Count - 1; i++)
+        for (int i = 0; i < floatArray.Count - 1; i++)
         {
-            stringBuilder.Append(intArray[i]).Append("|");
+            stringBuilder.Append(floatArray[i]).Append("|");
         }
         // Values are joined the same way as the int version, and GetFloatArray reads each part
         // back with Convert.ToSingle.
-        stringBuilder.Append(intArray[intArray.Count - 1]);
+        stringBuilder.Append(floatArray[floatArray.Count - 1]);
 
         try
         {
@@ -144,7 +144,7 @@ public static class PlayerPrefsX
         return true;
     }
 
-    public static List<float> GetFloatArray(string key, List<float> defaultInt = null)
+    public static List<float> GetFloatArray(string key, List<float> defaultList = null)
     {
         if (PlayerPrefs.HasKey(key))
         {
@@ -156,13 +156,13 @@ public static class PlayerPrefsX
             }
             return list;
         }
-        if (defaultInt == null)
+        if (defaultList == null)
         {
             return new List<float>();
         }
         else
         {
-            return defaultInt;
+            return defaultList;
         }
     }
 }

@@ -104,11 +104,11 @@ public class RewardSystem : MonoSingleton<RewardSystem>
 
     public int GetRandomCarGift()
     {
-        int majidx = PlayerData.instance.CarLevel - 7;
-        int minidx = PlayerData.instance.CarLevel - 3;
-        majidx = majidx < 0 ? 0 : majidx;
-        minidx = minidx < 0 ? 0 : minidx;
-        return UnityEngine.Random.Range(majidx, minidx);
+        int minIdx = PlayerData.instance.CarLevel - 7;
+        int maxIdx = PlayerData.instance.CarLevel - 3;
+        minIdx = minIdx < 0 ? 0 : minIdx;
+        maxIdx = maxIdx < 0 ? 0 : maxIdx;
+        return UnityEngine.Random.Range(minIdx, maxIdx);
     }
 
     /// <summary>

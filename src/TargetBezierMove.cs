@@ -78,7 +78,7 @@ public class TargetBezierMove : MonoBehaviour
     }
 
 
-    private static Vector3 CalculateCubicBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
+    private static Vector3 CalculateQuadraticBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
     {
         float u = 1 - t;
         float tt = t * t;
@@ -97,8 +97,8 @@ public class TargetBezierMove : MonoBehaviour
         for (int i = 1; i <= segmentNum; i++)
         {
             float t = i / (float)segmentNum;
-            Vector3 pixel = CalculateCubicBezierPoint(t, startPoint, controlPoint, endPoint);
-            path[i - 1] = pixel;
+            Vector3 point = CalculateQuadraticBezierPoint(t, startPoint, controlPoint, endPoint);
+            path[i - 1] = point;
         }
         return path;
     }
@@ -115,9 +115,9 @@ public class TargetBezierMove : MonoBehaviour
 
     void ObjEnabled(object obj)
     {
-        var gameObj = (obj as GameObject).transform;
-        gameObj.localScale = Vector3.one;
-        gameObj.gameObject.SetActive(true);
+        var objTran = (obj as GameObject).transform;
+        objTran.localScale = Vector3.one;
+        objTran.gameObject.SetActive(true);
     }
 
     object ObjContruct()

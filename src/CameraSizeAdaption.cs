@@ -12,8 +12,7 @@ public class CameraSizeAdaption : MonoBehaviour
         Camera camera = GetComponent<Camera>();
         float w = Screen.width;
         float h = (Screen.height / w);
-        float result = h / (16 / 9f) * camera.fieldOfView;
-        camera.fieldOfView = result;
+        camera.fieldOfView = h / (16 / 9f) * camera.fieldOfView;
 
     }
 }

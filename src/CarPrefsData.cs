@@ -127,7 +127,7 @@ public class CarPrefsData : Singleton<CarPrefsData>
 
         // For an unknown index, TryGetValue leaves state at 0, so the method returns false after
         // logging.
-        return (state == 1) ? true : false;
+        return state == 1;
     }
 
     public int GetUnlockNum()

@@ -81,8 +81,7 @@ public class CoinParticle : MonoBehaviour
     /// <param name="probability">几率 1为100%</param>
     public void PlayBursts(int burstCount, float startTime = 0, int cycles = 1, float interval = .01f, float probability = 1)
     {
-        ParticleSystem.Burst burst;
-        burst = new ParticleSystem.Burst();
+        ParticleSystem.Burst burst = new ParticleSystem.Burst();
         // Bursts are capped at 20 particles.
         burst.count = burstCount > 20 ? 20 : burstCount;
         burst.cycleCount = cycles;

@@ -62,8 +62,7 @@ public class GiftCoinPanel : MonoBehaviour
     {
         int carIdx = Singleton<PlayerData>.instance.CarLevel - 3;
         carIdx = Mathf.Max(0, carIdx);
-        double init = Singleton<PlayerData>.instance.GetCarCoinPrice(carIdx) * (1.5 - 0.03d * carIdx) * 0.00016f * 15 * UnityEngine.Random.Range(180, 250);
-        return init;
+        return Singleton<PlayerData>.instance.GetCarCoinPrice(carIdx) * (1.5 - 0.03d * carIdx) * 0.00016f * 15 * UnityEngine.Random.Range(180, 250);
     }
 
     void OnClickGet()

@@ -52,7 +52,7 @@ public class OffLinePanel : MonoBehaviour
         scoreText.text = "0";
         DOTween.To(() => "0", v =>
         {
-            scoreText.text = v.ToString();
+            scoreText.text = v;
         }, Singleton<NumberShorten>.instance.OnNumberShorten(score), 1).SetDelay(0.5f);
 
         var ts = new System.TimeSpan(0, 0, time);

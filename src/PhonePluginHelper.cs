@@ -33,8 +33,7 @@ internal class PhonePluginHelper : Singleton<PhonePluginHelper>
     {
         // With isVibrate false, no Java call is made.
         if (!isVibrate) return;
-        var obj = GetPhoneHelperJaveObject();
-        obj.Call("OnVibrator", time, loop, GetActivityJaveObject());
+        GetPhoneHelperJaveObject().Call("OnVibrator", time, loop, GetActivityJaveObject());
     }
     public void OnPurchase(string item)//打点
     {
